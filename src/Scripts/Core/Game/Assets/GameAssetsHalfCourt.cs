@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameAssetsHalfCourt : GameAssets
+{
+    public void                          Awake()
+    {
+        Init();
+    }
+}

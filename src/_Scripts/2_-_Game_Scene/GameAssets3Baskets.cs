@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameAssets3Baskets : GameAssets
+{
+	void Awake()
+    {
+        Init();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameAssets3Point : GameAssets
+{
+    void Awake()
+    {
+        Init();
+    }
+}

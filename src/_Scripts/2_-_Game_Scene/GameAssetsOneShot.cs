@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameAssetsOneShot : GameAssets
+{
+    public void Awake()
+    {
+        Init();
+    }
+}
