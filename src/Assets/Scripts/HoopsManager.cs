@@ -20,7 +20,7 @@ public class HoopsManager : MonoBehaviour
     public void Start()
     {
         string hoopPrefabStr = "Environments/Practice_Court/prop/Hoop new";
-        if (LoadManager.instance.myEnvironment == LoadManager.ENVIRONMENT.ASIA_INDIA)
+        if (LoadManager.instance.myEnvironment == LoadManager.ENVIRONMENT.SE_ASIA)
         {
             hoopPrefabStr = "Environments/SE_Asia/props/basketball_goal_hoop_PF new";
         }

@@ -215,7 +215,7 @@ public class LeaderboardManager : ScriptableObject
 			return;
 		}
 
-		for (LoadManager.GAME_MODE gameMode = LoadManager.GAME_MODE.NONE; gameMode < LoadManager.GAME_MODE.MAX; ++gameMode)
+		for (LoadManager.GAME_MODE gameMode = LoadManager.GAME_MODE.NONE; gameMode < LoadManager.GAME_MODE.COUNT; ++gameMode)
 		{
 			if (LEADERBOARD_LIST.ContainsKey(gameMode))
 			{

@@ -51,7 +51,7 @@ public class LoadManager : MonoBehaviour
 		THREE_POINT,
 		THREE_BASKETS,
 		TUTORIAL,
-		MODE_MAX
+		COUNT
 	}
 	
 	public enum GAME_MOVEMENT

@@ -1973,7 +1973,7 @@ public class UIFE : HoopsFE
 	#region OPTIONS
 	public void OnChange_ShotSensitivity()
 	{
-        if(GameStateManager.instance.gameState == GameStateManager.GameState.NONE) {
+        if(GameStateManager.instance.gameState == GameStateManager.GAME_STATE.LOAD) {
             return;
         }
 		
@@ -1990,7 +1990,7 @@ public class UIFE : HoopsFE
 	
 	public void OnChange_TurnSpeed()
 	{
-        if(GameStateManager.instance.gameState == GameStateManager.GameState.NONE) {
+        if(GameStateManager.instance.gameState == GameStateManager.GAME_STATE.LOAD) {
             return;
         }
 		float lastVal = PlayerPrefs.GetFloat(GameEngine.SettingsTurnSpeedKey);
@@ -2024,7 +2024,7 @@ public class UIFE : HoopsFE
 	
 	public void OnChange_MusicVolume()
 	{
-		if(GameStateManager.instance.gameState == GameStateManager.GameState.NONE) {
+		if(GameStateManager.instance.gameState == GameStateManager.GAME_STATE.LOAD) {
 	        return;
 	    }
 		SFXManager.instance.OnChange_MusicVolume(Settings_Music.value);
@@ -2032,7 +2032,7 @@ public class UIFE : HoopsFE
 	
 	public void OnChange_SfxVolume()
 	{
-		if(GameStateManager.instance.gameState == GameStateManager.GameState.NONE) {
+		if(GameStateManager.instance.gameState == GameStateManager.GAME_STATE.LOAD) {
 	        return;
 	    }
 		SFXManager.instance.OnChange_SfxVolume(Settings_SoundFX.value);

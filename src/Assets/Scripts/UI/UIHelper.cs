@@ -1,17 +1,17 @@
 using UnityEngine;
 
-public class UIHelper {
+public static class UIHelper {
 
-    public static MissionWidget AddMissionWidget(GameObject go)
+    public static MissionWidget AddMissionWidget(this GameObject go)
     {
         return go.AddComponent<MissionWidget>();
     }
-    public static PowerupWidget AddPowerupWidget(GameObject go)
+    public static PowerupWidget AddPowerupWidget(this GameObject go)
     {
         return go.AddComponent<PowerupWidget>();
     }
 
-    public static PowerupSlotWidget AddPowerupSlotWidget(GameObject go)
+    public static PowerupSlotWidget AddPowerupSlotWidget(this GameObject go)
     {
         return go.AddComponent<PowerupSlotWidget>();
     }

@@ -265,7 +265,7 @@ public class Game : MonoBehaviour
 			_myPlayer.SetLookAt(GameTuning.instance.inGameTuning.lookAtPosition);
 			cameraIndex = GameTuningCommon.instance.cameraTuning.cameraIndex;
 		}
-		if (_gameStateManager.gameState == GameStateManager.GAME_STATE.GAME || (_gameStateManager.gameState == GameStateManager.GAME_STATE.CLUTCH && BallManager.instance.GetClutchMode() == BallManager.CLUTCH_MODE.GUN))
+		if (_gameStateManager.gameState == GameStateManager.GAME_STATE.GAME || (_gameStateManager.gameState == GameStateManager.GAME_STATE.CLUTCH && BallManager.instance.GetClutchMode() == Basketball.CLUTCH_MODE.BEGINNING))
 		{
 			SetCamera();
 		}

@@ -6,7 +6,7 @@ public class MissionData : TaskData
 		EASY = 0,
 		MEDIUM,
 		HARD,
-		DIFFICULTY_MAX
+		COUNT
 	};
 
 	//--------------------------------------

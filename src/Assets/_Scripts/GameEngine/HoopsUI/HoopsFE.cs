@@ -23,6 +23,7 @@ public class HoopsFE : HoopsUI
 
 	protected const float UI_MOVE_TIME = 0.5f;
 	public const float UIYieldTime = 0.1f;
+	protected const int NO = 0, YES = 1, OPTION_OFF = 0, OPTION_ON = 1, ON = 1;
 
 	protected const string ANIM_DESTINATION_POWERUP = "Destination_Powerup";
 	protected const string ANIM_GAMEMODE_MAIN = "GameMode_Main";

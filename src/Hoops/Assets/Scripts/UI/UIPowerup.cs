@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using DalremexGames;
 using UnityEngine;
 
 public class UIPowerup : HoopsUI
@@ -23,7 +22,7 @@ public class UIPowerup : HoopsUI
         PLASMA_B    = 7,
         MULTI_BALL  = 8,
         SMOKE_BALL  = 9,
-        POWERUP_MAX = 10,
+        COUNT = 10,
     }
     
     public enum SCREEN

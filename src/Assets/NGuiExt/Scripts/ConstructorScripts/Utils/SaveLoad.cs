@@ -31,7 +31,7 @@ public static class SaveLoad
 		string xMLStringData = SaveLoad.GetXMLStringData();
 		xMLStringData = DecryptEncrypt.Encrypt(xMLStringData);
 		SaveLoad.SaveEncryptedData(xMLStringData);
-		Cloud.Save(xMLStringData);
+		GooglePlayCloud.SaveState(xMLStringData);
 	}
 
 	public static void SaveEncryptedData(string data)

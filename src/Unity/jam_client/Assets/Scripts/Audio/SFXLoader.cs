@@ -170,7 +170,7 @@ public class SFXLoader : MonoBehaviour
 			{
 				_musicNetherlands = Resources.Load("Audio/Music/Game/Netherlands/Haunt") as AudioClip;
 			}
-			else if (LoadManager.instance.myEnvironment == LoadManager.ENVIRONMENT.COMMUNIST_THAI_BITCH)
+			else if (LoadManager.instance.myEnvironment == LoadManager.ENVIRONMENT.SE_ASIA)
 			{
 				_musicSEAsia = Resources.Load("Audio/Music/Game/SEAsia/BapBoomFap") as AudioClip;
 			}

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Photon;
-using TorvaLia;
 
 public class UIGame : HoopsUIGame 
 {
@@ -281,7 +280,7 @@ public class UIGame : HoopsUIGame
     {
         SaveLoadManager slManager = SaveLoadManager.instance;
 
-        _eventDispatcher.OnGamePlayed(this.gameObject);
+        _eventDispatcher.OnGamePlayed(this.gameObject, 1);
 
 		LoadManager loadMgr = LoadManager.instance;		
         LoadManager.GAME_MODE gameMode = loadMgr.myGameMode;
@@ -575,7 +574,7 @@ public class UIGame : HoopsUIGame
 
         GameStateManager gsManager = GameStateManager.instance;
         gsManager.gameState = (gsManager.previousState == GameStateManager.GAME_STATE.CLUTCH) ? // Update State
-                               GameStateManager.GAME_STATE.CLUTCH : GameStateManager.GAME_STATE.PLAY;
+                               GameStateManager.GAME_STATE.CLUTCH : GameStateManager.GAME_STATE.GAME;
 
         Hide_Pause();
         Hide_GameOver();
@@ -1129,7 +1128,7 @@ public class UIGame : HoopsUIGame
     public void OnChange_MusicVolume()
     {
         // ignore this change if we are still initializing
-        if (GameStateManager.instance.gameState == GameStateManager.GAME_STATE.INIT)
+        if (GameStateManager.instance.gameState == GameStateManager.GAME_STATE.LOAD)
             return;
 
         SFXManager.instance.OnChange_MusicVolume(Pause_Settings_Music.value);
@@ -1138,7 +1137,7 @@ public class UIGame : HoopsUIGame
     public void OnChange_SfxVolume()
     {
         // ignore this change if we are still initializing
-        if (GameStateManager.instance.gameState == GameStateManager.GAME_STATE.INIT)
+        if (GameStateManager.instance.gameState == GameStateManager.GAME_STATE.LOAD)
             return;
 
         SFXManager.instance.OnChange_SfxVolume(Pause_Settings_SFX.value);
@@ -1147,7 +1146,7 @@ public class UIGame : HoopsUIGame
     public void OnChange_ShotSensitivity()
     {
         // ignore this change if we are still initializing
-        if (GameStateManager.instance.gameState == GameStateManager.GAME_STATE.INIT)
+        if (GameStateManager.instance.gameState == GameStateManager.GAME_STATE.LOAD)
             return;
         
         float oldValue = PlayerPrefs.GetFloat(GameEngine.SettingsShotSensitivityKey);
@@ -1166,7 +1165,7 @@ public class UIGame : HoopsUIGame
     public void OnChange_TurnSpeed()
     {
         // ignore this change if we are still initializing
-        if (GameStateManager.instance.gameState == GameStateManager.GAME_STATE.INIT)
+        if (GameStateManager.instance.gameState == GameStateManager.GAME_STATE.LOAD)
             return;
 
         float oldValue = PlayerPrefs.GetFloat(GameEngine.SettingsTurnSpeedKey);

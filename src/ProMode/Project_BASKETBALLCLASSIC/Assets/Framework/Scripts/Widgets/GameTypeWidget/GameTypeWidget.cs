@@ -19,7 +19,7 @@ public class GameTypeWidget : MonoBehaviour
         TIME_060=4,
         TIME_090=5,
         PRO_MODE=6,
-        TYPE_MAX=7
+        COUNT=7
     }
 
     //------------------------------

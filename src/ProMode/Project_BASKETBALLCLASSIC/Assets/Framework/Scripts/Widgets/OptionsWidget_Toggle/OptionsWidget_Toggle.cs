@@ -215,7 +215,7 @@ public class OptionsWidget_Toggle : MonoBehaviour
 
         if (playSFX)
         {
-            if (GameStateManager.instance.gameState != GameStateManager.GAME_STATE.FRONTEND)
+            if (GameStateManager.instance.gameState != GameStateManager.GAME_STATE.FE)
             {
                 if (_toggleValue)  { SFXManager.instance.Toggle1(); }
                 else { SFXManager.instance.Toggle0(); }
