@@ -115,6 +115,18 @@ namespace UnityEngine
 			}
 		}
 
+		// A script that the missing art held from its load on: it has started by the time anyone asks for it.
+		internal static Component StartNow(Component c)
+		{
+			if (c is Renderer r) r.sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null), new Material((Shader)null) };
+			if (c is MonoBehaviour mb && mb.awoken && !mb.started && mb.enabledFlag && mb.gameObject.activeInHierarchy)
+			{
+				mb.started = true;
+				CallMethod(mb, "Start");
+			}
+			return c;
+		}
+
 		static List<MonoBehaviour> Behaviours()
 		{
 			var list = new List<MonoBehaviour>();

@@ -65,11 +65,11 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
+			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return Engine.StartNow(AddComponent(type));
 			return null;
 		}
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
+		public T GetComponentInChildren<T>() { T found = GetComponentsInChildren<T>(false).FirstOrDefault(); return found != null || !placeholder ? found : GetComponent<T>(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{

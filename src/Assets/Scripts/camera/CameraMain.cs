@@ -37,6 +37,10 @@ public class CameraMain : MonoBehaviour
 		{
 			_camera = gameObject.AddComponent<Camera>();
 		}
+		if (_camera.GetComponent<CameraZoom>() == null)
+		{
+			_camera.gameObject.AddComponent<CameraZoom>();
+		}
 		amplify = GetComponentInChildren<AmplifyColorEffect>();
 		if (amplify == null)
 		{
