@@ -1,5 +1,8 @@
 // Test helpers: start the program as the host does, on a fresh scene, fresh statics and a fresh save folder.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,6 +12,17 @@ using UnityEngine;
 
 public static class Play
 {
+	static Dictionary<FieldInfo, object> _pristine;
+
+	static object Copy(object value)
+	{
+		if (value is Array array)
+		{
+			return array.Clone();
+		}
+		return value is ICollection ? Activator.CreateInstance(value.GetType(), value) : value;
+	}
+
 	// A fresh start: engine scene, the game's static singletons and events, an empty save folder.
 	public static void Reset()
 	{
@@ -18,18 +32,26 @@ public static class Play
 		PhotonNetwork.sentRPCs.Clear();
 		Network.Disconnect();
 		Engine.Reset();
-		foreach (Type type in typeof(GameEngine).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+		// every static of the game back to the value it had before any test ran
+		if (_pristine == null)
 		{
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			_pristine = new Dictionary<FieldInfo, object>();
+			foreach (Type type in typeof(GameEngine).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
 			{
-				if (!f.IsLiteral && !f.IsInitOnly && (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)))
+				RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					f.SetValue(null, null);
+					if (!f.IsLiteral && !f.IsInitOnly)
+					{
+						_pristine[f] = Copy(f.GetValue(null));
+					}
 				}
 			}
 		}
-		UIFE.currentScreen = UIFE.SCREEN.NONE;
-		GameEngine.IsOnline = false;
+		foreach (KeyValuePair<FieldInfo, object> field in _pristine)
+		{
+			field.Key.SetValue(null, Copy(field.Value));
+		}
 		Time.timeScale = 1f;
 	}
 

@@ -66,7 +66,6 @@ public class GameEngine : MonoBehaviour
 	const string ONLINE_SETTINGS_URL = "http://www.studio.example/allstarbasketball/onlinesettings.php?version=";
 	const string LAST_DAILY_ANALYTICS_KEY = "LastDailyAnalytics";
 	const int SOCIAL_FOLLOW_REWARD = 50;		// GP for following on Twitter or logging in to Facebook
-	const int RETENTION_DAYS_DIMENSION = 16;	// custom dimension slot after the 16 that Analytics.DIMENSION names
 
 	private static GameEngine _instance = null;
 	public static GameEngine instance { get { return _instance; } }
@@ -377,7 +376,7 @@ public class GameEngine : MonoBehaviour
 	public IEnumerator SetRetentionDaysDimension()
 	{
 		int days = (DateTime.Now - SaveLoadManager.instance.accountCreationDate).Days;
-		Analytics.SetCustomDimension((Analytics.DIMENSION)RETENTION_DAYS_DIMENSION, days.ToString());
+		Analytics.SetCustomDimension(Analytics.DIMENSION.RETENTION_DAYS, days.ToString());
 		yield break;
 	}
 	#endregion
