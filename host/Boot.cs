@@ -19,7 +19,7 @@ public static class Boot
 		Spawn("PhotonNetworkManager", typeof(PhotonNetworkManager));
 		Spawn("PhotonRPCWrapper", typeof(PhotonView), typeof(PhotonRPCWrapper), typeof(RPCHandler));
 		Spawn("NativeHandler", typeof(NativeHandler), typeof(NotificationManager));
-		Spawn("UIAdBanner", typeof(UIAdBanner));
+		Spawn("UIAdBanner");	// its component and banner list ship as data (Scenes/UIAdBanner.prefab.json)
 		Spawn("UIAdInterstitial", typeof(UIAdInterstitial));
 		return Spawn("GameEngine", typeof(GameEngine)).GetComponent<GameEngine>();
 	}
@@ -34,7 +34,30 @@ public static class Boot
 			fe.AddComponent<FE>();
 			Spawn("CourtProFE");
 		});
-		Engine.RegisterScene("UIFE", () => Spawn("UIFE", typeof(UIFE)));
+		Engine.RegisterScene("UIFE", () =>
+		{
+			GameObject ui = Spawn("UIFE", typeof(UIFE));
+			// the front end's tutorial panels (00_Play .. 04_Destination), which UIFE reaches by TutorialFE.instance
+			Spawn("TutorialFE", typeof(TutorialFE)).transform.parent = ui.transform.Find("2D Foreground/Anchor");
+			// the overlay's close button and tint blocker each carry one click delegate (HoopsFE.SetCloseDelegate sets it)
+			foreach (string button in new[] { "Close", "TintBlocker" })
+			{
+				ui.transform.Find("2D Foreground/Anchor/OverlayPanel/Common/" + button).GetComponent<UIEventTrigger>().onClick.Add(new EventDelegate());
+			}
+			ui.transform.Find("2D Foreground/Anchor/MasterPanel/Common/Anchor_BottomLeft/Return").GetComponent<UIEventTrigger>().onClick.Add(new EventDelegate(ui.GetComponent<UIFE>(), "OnClick_Return"));
+			// the settings grid: each toggle's kind (TOGGLE order), and each slider reports its changes to UIFE
+			Transform grid = ui.transform.Find("2D Foreground/Anchor/ScrollPanel_Settings/Grid");
+			string[] toggles = { "05_Multiplier2x", "07_InfinitePowerups", "06_Multiplier4x", "04_Cloth", "08_VisualFilter", "09_LandscapeMode" };
+			for (int i = 0; i < toggles.Length; i++)
+			{
+				grid.Find(toggles[i]).gameObject.AddComponent<OptionsWidget_Toggle>().Type = (OptionsWidget_Toggle.TOGGLE)i;
+			}
+			foreach (string slider in new[] { "00_Music OnChange_MusicVolume", "01_SoundFX OnChange_SfxVolume", "02_ShotSensitivity OnChange_ShotSensitivity", "03_TurnSpeed OnChange_TurnSpeed" })
+			{
+				string[] s = slider.Split(' ');
+				grid.Find(s[0] + "/Slider").gameObject.AddComponent<UISlider>().onChange.Add(new EventDelegate(ui.GetComponent<UIFE>(), s[1]));
+			}
+		});
 		Engine.RegisterScene("TutorialAssets", () => Spawn("TutorialAssets", typeof(TutorialAssets)));
 		foreach (string scene in new[] { "GameTuningOneShot", "GameTuning3Baskets", "GameTuningMovingBaskets", "GameTuning3Point" })
 		{
@@ -49,8 +72,13 @@ public static class Boot
 		{
 			Engine.RegisterScene(venue, () =>
 			{
-				GameObject environment = Spawn("Environment", typeof(Renown.Environment));
+				GameObject environment = Spawn("Environment", typeof(Renown.Environment), typeof(AmbientLight));
+				environment.GetComponent<AmbientLight>().ambientLight = new Color(0.4f, 0.4f, 0.4f, 1f);
 				environment.transform.Find("Light").gameObject.AddComponent<Light>();
+				// the sun's lens flare, which the clutch shot fades out (EnvironmentFader)
+				GameObject sun = environment.transform.Find("Sun").gameObject;
+				sun.AddComponent<LensFlare>();
+				sun.AddComponent<LensFlareFader>();
 			});
 		}
 		Engine.RegisterScene("Game", () => Spawn("Game", typeof(Game)));

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Help = "commands: frames N | seconds S | click PATH | send PATH METHOD [ARG] | swipe X1 Y1 X2 Y2 | key KEYCODE | screen | objects [PATH] | quit";
+	const string Help = "commands: frames N | seconds S | click PATH | send PATH METHOD [ARG] | slide PATH VALUE | swipe X1 Y1 X2 Y2 | key KEYCODE | type TEXT | screen | objects [PATH] | quit";
 
 	public static int Main(string[] args)
 	{
@@ -50,26 +50,37 @@ public static class Program
 		{
 			case "frames": Engine.RunFrames(int.Parse(w[1])); break;
 			case "seconds": Engine.RunSeconds(F(w[1])); break;
-			case "click": Find(w[1]).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); Engine.RunFrames(2); break;
+			case "click": Find(string.Join(" ", w.Skip(1))).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); Engine.RunFrames(2); break;
 			case "send":
 				Find(w[1]).SendMessage(w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null, SendMessageOptions.DontRequireReceiver);
 				Engine.RunFrames(2);
 				break;
+			case "slide": Find(w[1]).GetComponent<UISlider>().value = F(w[2]); Engine.RunFrames(2); break;
 			case "swipe":
 				Vector3 from = new Vector3(F(w[1]), F(w[2]), 0f), to = new Vector3(F(w[3]), F(w[4]), 0f);
-				Input.SetMouse(from, true);
-				Engine.Frame();
-				for (int i = 1; i <= 4; i++)
+				// a finger on the screen (the touches that the game reads on the phone) and the mouse that Unity makes of it
+				for (int i = 0; i <= 5; i++)
 				{
-					Input.SetMouse(Vector3.Lerp(from, to, i / 4f), true);
+					Vector3 at = Vector3.Lerp(from, to, Math.Min(i, 4) / 4f);
+					Input.SetTouches(new Touch { fingerId = 0, position = at, phase = i == 0 ? TouchPhase.Began : i == 5 ? TouchPhase.Ended : TouchPhase.Moved });
+					Input.SetMouse(at, i < 5);
+					if (i == 0 || i == 5)
+					{
+						UICamera.Notify(UICamera.fallThrough, "OnPress", i == 0);	// NGUI: a touch on no widget presses the fall-through object
+					}
 					Engine.Frame();
 				}
-				Input.SetMouse(to, false);
 				Engine.RunFrames(2);
 				break;
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Engine.RunFrames(2); break;
+			case "type":	// the open on-screen keyboard: the text typed, then Done
+				TouchScreenKeyboard.current.text = string.Join(" ", w.Skip(1));
+				Engine.Frame();
+				TouchScreenKeyboard.current.done = true;
+				Engine.RunFrames(2);
+				break;
 			case "screen": Screen(); break;
-			case "objects": Objects(w.Length > 1 ? Find(w[1]).transform : null); break;
+			case "objects": Objects(w.Length > 1 ? Find(string.Join(" ", w.Skip(1))).transform : null); break;
 			case "quit": return false;
 			default: Console.WriteLine(Help); break;
 		}
@@ -86,9 +97,27 @@ public static class Program
 		return go;
 	}
 
-	// The visible labels: what the screen would show.
+	// The front end's screen and open panels, the game state and loading screen, the sounds playing, then the visible labels.
 	static void Screen()
 	{
+		if (UIFE.instance != null)
+		{
+			Transform anchor = UIFE.instance.transform.Find("2D Foreground/Anchor");
+			var open = new[] { "MasterPanel", "OverlayPanel", "OverlayPanel/ConfirmPremium", "OverlayPanel/Anchor_RemoveAds" }
+				.SelectMany(p => anchor.Find(p).Cast<Transform>()).Select(t => t.gameObject)
+				.Where(g => g.activeInHierarchy && g.name != "Common" && g.name != "ConfirmPremium" && !g.name.StartsWith("Anchor_"));
+			Console.WriteLine("UIFE screen: " + UIFE.currentScreen + "  type: " + LoadManager.instance.myGameTypeDetail + "  destination: " + LoadManager.instance.myEnvironment + "  open: " + string.Join(", ", open.Select(g => g.name)));
+		}
+		// the options (front end) or pause settings (round) when open: toggles on/off, slider values
+		foreach (Transform grid in Engine.AllObjects.Where(o => o.name == "Grid" && o.activeInHierarchy && o.transform.parent.name == "ScrollPanel_Settings").Select(o => o.transform))
+		{
+			Console.WriteLine("settings: " + string.Join(", ", grid.Cast<Transform>().Select(t => t.name + " " + (t.GetComponents<OptionsWidget_Toggle>().Select(o => o.toggleValue ? "on" : "off").FirstOrDefault()
+				?? t.Find("Slider").GetComponent<UISlider>().value.ToString("0.00", CultureInfo.InvariantCulture)))));
+		}
+		bool loading = UILoad.instance.transform.Find("Anchor/Panel").GetComponent<UIPanel>().enabled;
+		var sounds = SFXManager.instance.GetComponents<AudioSource>().Where(a => a.isPlaying)
+			.Select(a => a.clip.name + (a.loop ? " (loop)" : "") + " vol " + a.volume.ToString("0.00", CultureInfo.InvariantCulture));
+		Console.WriteLine("state: " + GameStateManager.instance.gameState + (loading ? " (loading screen)" : "") + "  sound: " + string.Join(", ", sounds));
 		foreach (UILabel label in Engine.AllObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<UILabel>()))
 		{
 			if (label.enabled && !string.IsNullOrEmpty(label.text))

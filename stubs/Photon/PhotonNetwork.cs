@@ -2,7 +2,7 @@
 // a game server on this machine that behaves like PUN's offline mode. Connecting succeeds and joins the lobby;
 // no room exists but the one this player creates (so a random join fails and no opponent ever joins by itself);
 // the creator is the master client. Callbacks reach every script by message on a later frame, as PUN sends them.
-// Test hooks: SimulatePlayerConnected / SimulatePlayerDisconnected and the sentRPCs record.
+// Test hooks: SimulatePlayerConnected / SimulatePlayerDisconnected / SimulateRPC and the sentRPCs record.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -163,6 +163,18 @@ public static class PhotonNetwork
 		if (!others.Remove(player)) return;
 		Debug.Log("PhotonNetwork.SimulatePlayerDisconnected(): " + player);
 		NativeBridge.SendToAll("OnPhotonPlayerDisconnected", player);
+	}
+
+	// Test hook: an RPC that a remote player in the room sent, delivered to this player's views as the server would.
+	public static void SimulateRPC(PhotonPlayer sender, string methodName, params object[] parameters)
+	{
+		if (!inRoom || !others.Contains(sender))
+		{
+			Debug.Log("PhotonNetwork.SimulateRPC(" + methodName + ") dropped: " + sender + " is not in the room");
+			return;
+		}
+		foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType(typeof(PhotonView)))
+			view.Execute(methodName, parameters);
 	}
 
 	// Records an RPC sent to the room; true when it runs on this machine too.

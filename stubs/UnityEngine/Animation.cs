@@ -132,7 +132,37 @@ namespace UnityEngine
 	}
 
 	public sealed class Avatar : Object { }
-	public class RuntimeAnimatorController : Object { }
+
+	// A controller whose graph ships as data (<path>.controller.json under Resources) holds its states and transitions.
+	public class RuntimeAnimatorController : Object
+	{
+		internal string defaultState;
+		internal AnimatorGraphState[] states;
+		internal AnimatorGraphTransition[] transitions;
+	}
+
+	// A state: full name ("Base Layer.idle"), clip length, and the animation events its clip sends (function at time).
+	internal class AnimatorGraphState
+	{
+		internal string name;
+		internal float length;
+		internal AnimatorGraphEvent[] events;
+	}
+
+	internal class AnimatorGraphEvent
+	{
+		internal float time;
+		internal string function;
+	}
+
+	// Taken when the bool parameter has the value, or, with no parameter, at the end of the from-state's clip.
+	internal class AnimatorGraphTransition
+	{
+		internal string from;
+		internal string to;
+		internal string parameter;
+		internal bool value;
+	}
 
 	public struct AnimatorStateInfo
 	{
@@ -140,14 +170,42 @@ namespace UnityEngine
 		public int nameHash { get { return hash; } }
 	}
 
-	// Parameters are kept; the current state is what Play last named (the controller's graph is art, not here).
+	// Parameters are kept; the current state is what Play last named, or, when the controller's graph ships as data,
+	// where its transitions lead (run each frame after the scripts' Update, sending the clips' events as Unity does).
 	public sealed class Animator : Behaviour
 	{
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		int stateHash;
+		float stateTime;
+		RuntimeAnimatorController controller;
 
 		public Avatar avatar { get; set; }
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get { return controller; }
+			set
+			{
+				controller = value;
+				if (value != null && value.defaultState != null) Play(value.defaultState);
+			}
+		}
+
+		internal void Step(float dt)
+		{
+			if (controller == null || controller.states == null) return;
+			AnimatorGraphState state = Array.Find(controller.states, s => StringToHash(s.name) == stateHash);
+			if (state == null) return;
+			float before = stateTime;
+			stateTime += dt;
+			foreach (var e in state.events ?? new AnimatorGraphEvent[0])
+				if (e.time >= before && e.time < stateTime) Engine.Send(gameObject, e.function, null, SendMessageOptions.DontRequireReceiver);
+			foreach (var t in controller.transitions)
+				if (StringToHash(t.from) == stateHash && (t.parameter == null ? stateTime >= state.length : GetBool(t.parameter) == t.value))
+				{
+					Play(t.to);
+					break;
+				}
+		}
 		public AnimatorCullingMode cullingMode { get; set; }
 
 		// Unity's hash of a name: CRC-32 of its UTF-8 bytes.
@@ -170,7 +228,7 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { parameters.Remove(name); }
 
 		// Full path names as Unity hashes them, e.g. "Base Layer.idle".
-		public void Play(string stateName) { stateHash = StringToHash(stateName); }
+		public void Play(string stateName) { stateHash = StringToHash(stateName); stateTime = 0f; }
 		public void Play(string stateName, int layer) { Play(stateName); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = stateHash }; }

@@ -27,6 +27,8 @@ namespace UnityEngine
 		public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 		// Every exception that a script threw inside the loop (Unity logs them and goes on).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
+		// What immediate-mode GUI (OnGUI) showed in the last frame: its labels.
+		public static string[] GuiLabels { get { return GUILayout.labels.ToArray(); } }
 		// The GameObjects of the scene (not assets), roots and children.
 		public static GameObject[] AllObjects { get { return objects.Where(o => !o.destroyed).ToArray(); } }
 
@@ -82,7 +84,12 @@ namespace UnityEngine
 
 			ForEachBehaviour("Update");
 			foreach (var c in coroutines.ToArray()) if (!c.done && c.Ready()) c.Step();
+			foreach (var go in objects.ToArray())
+				if (!go.destroyed && go.activeInHierarchy)
+					foreach (var a in go.components.OfType<Animator>().ToArray()) if (a.enabled) a.Step(Time.deltaTime);
 			ForEachBehaviour("LateUpdate");
+			GUILayout.labels.Clear();
+			ForEachBehaviour("OnGUI");
 			foreach (var c in coroutines.ToArray()) if (!c.done && c.waitsForEndOfFrame) c.Step();
 
 			foreach (var inv in invokes.ToArray())
@@ -497,15 +504,28 @@ namespace UnityEngine
 				SetFields(target, doc.RootElement);
 		}
 
-		// A prefab whose art is missing but whose scripts and values ship as data: {"Component": {"field": value}}.
+		// A prefab whose art is missing but whose scripts and values ship as data: {"Component": {"field": value}},
+		// "tag": its tag, and "child/path": {...} for a child object (made blank as art is), built the same way.
+		// A reference field given as "@Type" is the prefab root's component of that Type (e.g. a button's target).
+		// One given as "./child/path" is that child of the prefab (its Transform, GameObject or component of the field's type).
+		static GameObject prefabRoot;
 		internal static void BuildPrefab(GameObject go, string json)
 		{
-			using (var doc = JsonDocument.Parse(json))
-				foreach (var p in doc.RootElement.EnumerateObject())
-				{
-					Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(p.Name)).FirstOrDefault(t => t != null);
-					SetFields(go.GetComponent(type) ?? go.AddComponent(type), p.Value);
-				}
+			var outer = prefabRoot;
+			prefabRoot = go;
+			try { using (var doc = JsonDocument.Parse(json)) BuildPrefab(go, doc.RootElement); }
+			finally { prefabRoot = outer; }
+		}
+
+		static void BuildPrefab(GameObject go, JsonElement json)
+		{
+			foreach (var p in json.EnumerateObject())
+			{
+				if (p.Name == "tag") { go.tag = p.Value.GetString(); continue; }
+				Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(p.Name)).FirstOrDefault(t => t != null);
+				if (type == null) BuildPrefab(go.transform.Find(p.Name).gameObject, p.Value);
+				else SetFields(go.GetComponent(type) ?? go.AddComponent(type), p.Value);
+			}
 		}
 
 		static void SetFields(object target, JsonElement json)
@@ -514,6 +534,8 @@ namespace UnityEngine
 			{
 				var f = target.GetType().GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 					?? Fields(target.GetType()).FirstOrDefault(x => x.Name == p.Name);
+				var prop = f == null ? target.GetType().GetProperty(p.Name, BindingFlags.Instance | BindingFlags.Public) : null;
+				if (prop != null && prop.CanWrite) { prop.SetValue(target, FromJson(p.Value, prop.PropertyType, prop.GetValue(target))); continue; }
 				if (f == null) { Debug.Log("ApplySettings: no field " + p.Name + " in " + target.GetType().Name); continue; }
 				f.SetValue(target, FromJson(p.Value, f.FieldType, f.GetValue(target)));
 			}
@@ -530,6 +552,13 @@ namespace UnityEngine
 				return Convert.ChangeType(j.ValueKind == JsonValueKind.String ? double.Parse(j.GetString(), System.Globalization.CultureInfo.InvariantCulture) : j.GetDouble(), t);
 			if (typeof(Object).IsAssignableFrom(t))
 			{
+				if (prefabRoot != null && j.GetString().StartsWith("./"))
+				{
+					Transform c = prefabRoot.transform.Find(j.GetString().Substring(2));
+					return t == typeof(GameObject) ? c.gameObject : t == typeof(Transform) ? c : (object)c.GetComponent(t);
+				}
+				if (prefabRoot != null && j.GetString().StartsWith("@"))
+					return prefabRoot.GetComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(j.GetString().Substring(1))).First(x => x != null));
 				var o = Resources.Load(j.GetString());
 				return t.IsInstanceOfType(o) ? o : existing;
 			}

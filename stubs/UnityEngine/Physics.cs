@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics: Rigidbody (velocity and gravity integrated each fixed step), Collider and its
 // Box/Sphere/Capsule kinds (world bounds as boxes), Collision, ContactPoint, and the trigger/collision messages
-// sent when the bounds of two colliders, at least one with a rigidbody, begin, keep or stop overlapping.
+// sent when the bounds of two colliders, at least one with a rigidbody (for a collision, one not kinematic), begin,
+// keep or stop overlapping. Bodies do not bounce off each other.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,7 +41,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				for (var t = transform; t != null; t = t.parent) { var rb = t.gameObject.GetComponent<Rigidbody>(); if (rb != null) return rb; }
+				// the components that are there (a blank placeholder's GetComponent would add one)
+				for (var t = transform; t != null; t = t.parent) { var rb = t.gameObject.components.OfType<Rigidbody>().FirstOrDefault(c => !c.destroyed); if (rb != null) return rb; }
 				return null;
 			}
 		}
@@ -117,6 +119,8 @@ namespace UnityEngine
 					Collider a = colliders[i], b = colliders[j];
 					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 					if ((ra == null && rb == null) || ra == rb || !Overlap(bounds[i], bounds[j])) continue;
+					// colliders meet (not triggers) only when one of them moves by physics (not kinematic)
+					if (!a.isTrigger && !b.isTrigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
 					now[Key(a, b)] = new[] { a, b };
 				}
 			foreach (var kv in now) Notify(kv.Value, touching.ContainsKey(kv.Key) ? "Stay" : "Enter");

@@ -59,7 +59,11 @@ namespace UnityEngine
 			string name = Path.GetFileName(path);
 			Object o;
 			if (path.StartsWith("Audio/")) o = new AudioClip();
-			else if (path.Contains("Animator Controllers/")) o = new RuntimeAnimatorController();
+			else if (path.Contains("Animator Controllers/"))
+			{
+				o = new RuntimeAnimatorController();
+				if (File.Exists(Path.Combine(Engine.ResourcesRoot, path + ".controller.json"))) Engine.ApplySettings(o, path + ".controller.json");
+			}
 			else if (path.StartsWith("AccessoryMaterials/")) o = new Material((Shader)null);
 			else if (path.StartsWith("GameData/")) o = new TextAsset("") { bytes = new byte[0] };
 			else

@@ -144,10 +144,11 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption { }
 
-	// Immediate-mode GUI draws nothing here.
+	// Immediate-mode GUI draws nothing here; the labels of the last frame's OnGUI calls are kept (Engine.GuiLabels).
 	public sealed class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options) { }
+		internal static readonly List<string> labels = new List<string>();
+		public static void Label(string text, params GUILayoutOption[] options) { labels.Add(text); }
 	}
 
 	// The on-screen keyboard: the host types into `current` and sets done or wasCanceled.

@@ -271,6 +271,7 @@ public class LoadManager : MonoBehaviour
 		}
         myGameTypeDetail = gameType;
 		showPowerUpMenu = false;
+		showTutorial = myGameMode == GAME_MODE.TUTORIAL;
 		
 		LightmapSettings.lightmaps = new LightmapData[] {};
 		

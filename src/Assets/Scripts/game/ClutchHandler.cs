@@ -95,6 +95,10 @@ public class ClutchHandler : MonoBehaviour
 		GameAssets.instance.StartClutchShotEffect();
 		SFXManager.instance.ClutchEarned();
 		SFXManager.instance.ClutchIntro();
+		if (LoadManager.instance.myGameMode == LoadManager.GAME_MODE.TUTORIAL)
+		{
+			HUD3D.instance.Show_TutorialClutch();	// the tutorial's clutch hint, then its clutch clock hint
+		}
 		StartCoroutine(ClutchIntro(tuning));
 	}
 
@@ -118,6 +122,10 @@ public class ClutchHandler : MonoBehaviour
 
 		yield return new WaitForSeconds(tuning.clutchStartDelay);
 		HUD3D.instance.StartClutchTime();
+		if (LoadManager.instance.myGameMode == LoadManager.GAME_MODE.TUTORIAL)
+		{
+			HUD3D.instance.Show_TutorialClutchTimer();
+		}
 		GameAssets.instance.StartClutchShot();
 		_clockRunning = true;
 		if (_game != null)

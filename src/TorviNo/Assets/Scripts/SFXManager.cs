@@ -561,6 +561,7 @@ public class SFXManager : SFXLoader {
 
             if(sourceIndex != -1){
                 powerupLoopSource[sourceIndex].clip = clip;
+                powerupLoopSource[sourceIndex].volume = volume * sfxVolume;
                 powerupLoopSource[sourceIndex].Play();
             }
         }

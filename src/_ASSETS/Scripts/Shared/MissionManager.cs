@@ -153,6 +153,7 @@ public class MissionManager : ScriptableObject
 			missionData.RemoveEventListeners();
 		}
 		_missionList.Clear();
+		_currentEasyMission = _currentMediumMission = _currentHardMission = null;
 
 		if (_easyMissionIDList == null) _easyMissionIDList = new List<int>();
 		_easyMissionIDList.Clear();

@@ -13,9 +13,10 @@ public static class SaveLoad
 		{
 			System.IO.FileStream stream = System.IO.File.OpenRead(UnityEngine.Application.persistentDataPath + "/" + SaveLoad.saveLoadFilename);
 			System.IO.StreamReader streamReader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8);
-			value = DecryptEncrypt.Decrypt(streamReader.ReadToEnd());
+			value = streamReader.ReadToEnd();
 			streamReader.Close();
 			streamReader = null;
+			value = DecryptEncrypt.Decrypt(value);
 		}
 		catch
 		{

@@ -88,6 +88,10 @@ public class UIGame : HoopsUIGame
 	{
 		// do not call event if we destroying
 		EnableNetworkEvents(false, true);
+		if (_eventDispatcher != null)
+		{
+			_eventDispatcher.ShotTypeMade -= Handle_eventDispatcherShotTypeMade;	// the tutorial's end leaves without OnMainMenuHelper
+		}
 
 		_instance = null;
 	}
