@@ -14,6 +14,12 @@ public static class Program
 		Application.persistentDataPath = Environment.GetEnvironmentVariable("HOOPS_DATA")
 			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".hoops");
 		Directory.CreateDirectory(Application.persistentDataPath);
+		// the addresses the game names are served by this machine: HOOPS_WWW_PORT picks the local port
+		int port;
+		if (int.TryParse(Environment.GetEnvironmentVariable("HOOPS_WWW_PORT"), out port))
+		{
+			WWW.localPort = port;
+		}
 		Engine.Reset();
 		Boot.Start();
 		Engine.RunSeconds(3f);

@@ -42,6 +42,12 @@ public class UIToggle : MonoBehaviour
 		}
 	}
 
+	// its starting state goes to onChange once it starts (CheckboxWidget takes its first call as its set-up)
+	void Start()
+	{
+		EventDelegate.Execute(onChange);
+	}
+
 	void OnClick()
 	{
 		if (enabled) value = !value;

@@ -11,13 +11,10 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-public class OnlineTests : IDisposable
+public class OnlineTests
 {
 	const string Settings = "{\"onlineEnabled\": true, \"servers\": \"Server_Photon,127.0.0.1,5055\"}";
 	const string RivalCard = "Rival,4,2,1,0,3,IOS";
-
-	public OnlineTests() { ResetOnline(); }
-	public void Dispose() { ResetOnline(); }
 
 	[Fact]
 	public void OnlineMatchRunsFromTheMenuToARecordedResult()
@@ -33,6 +30,7 @@ public class OnlineTests : IDisposable
 		Engine.RunSeconds(8f);
 		Assert.Equal(new object[] { (int)LoadManager.GAME_MODE.ONE_SHOT, (int)GameTypeWidget.GAME_TYPE.TIME_060 }, Sent("LoadGameRemote"));
 		Assert.Equal(GameStateManager.GAME_STATE.LOAD, GameStateManager.instance.gameState);
+		Assert.True(UILoad.instance.transform.Find("Anchor/OnlinePanel").GetComponent<UIPanel>().enabled);
 		PhotonNetwork.SimulateRPC(rival, "PlayerLoadedIntoGame");
 		RunUntil(GameStateManager.GAME_STATE.GAME);
 		Assert.Equal(250, SaveLoadManager.instance.currency);
@@ -223,29 +221,6 @@ public class OnlineTests : IDisposable
 	static string Label(Transform root, string path)
 	{
 		return root.Find(path).GetComponent<UILabel>().text;
-	}
-
-	// The online statics that outlive a scene, back to their first values.
-	static void ResetOnline()
-	{
-		Set(typeof(NetworkManager), "ONLINE_SETTINGS_ENABLED", false);
-		Set(typeof(NetworkManager), "CONNECTION_AVAILABLE", false);
-		Set(typeof(NetworkManager), "RUNNING_ONLINE_VERIFY", false);
-		Set(typeof(NetworkManager), "_CHECK_ONLINE_CONNECTABILITY", true);
-		Set(typeof(NetworkManager), "_initCode", NetworkManager.InitCode.Code_Initializing);
-		Set(typeof(NetworkManager), "_playersLoadedIntoGame", 0);
-		Set(typeof(NetworkManager), "_playersFinishedGame", 0);
-		NetworkManager.SERVER_SETTINGS = null;
-		NetworkManager.CURRENT_SERVER_INDEX = -1;
-		NetworkManager.SERVER_DISCONNECTING = false;
-		Set(typeof(UIFE), "ONLINE_SETTINGS_PROCESSED", false);
-		GameEngine.onlineSettingsReceived = false;
-		WWW.localPort = 0;
-	}
-
-	static void Set(Type type, string field, object value)
-	{
-		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
 	}
 
 	// The online settings server for one boot: 127.0.0.1 on a free port with WWW pointed at it, answering every

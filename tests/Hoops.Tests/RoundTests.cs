@@ -53,11 +53,23 @@ public static class Round
 
 public class RoundTests
 {
+	// From the menu: the carousel (every mode shows its lock: the licence check) and the game type, then UIFE.PlayGame,
+	// where the destination's Go button leads: the selected mode (One Shot, the default) at the last destination.
 	[Fact]
 	public void ARoundPlaysToGameOverSavesItsResultThenRestartsAndGoesBackToTheMenu()
 	{
-		Round.Start(LoadManager.GAME_MODE.THREE_SHOTS, GameTypeWidget.GAME_TYPE.BALL_5);
+		Play.Start();
+		foreach (string button in new[] { "OnClick_ConfirmPrivacyPolicyAgree", "OnClick_ConfirmTutorialSkip", "OnClick_Play", "OnClick_GameType_Next", "OnClick_GameType_Next" })
+		{
+			UIFE.instance.SendMessage(button);
+			Engine.RunFrames(2);
+		}
+		UIFE.instance.PlayGame();
+		Engine.RunSeconds(8f);
 		Assert.Equal(GameStateManager.GAME_STATE.GAME, Round.State);
+		Assert.Equal(LoadManager.GAME_MODE.ONE_SHOT, LoadManager.instance.myGameMode);
+		Assert.Equal(GameTypeWidget.GAME_TYPE.BALL_5, LoadManager.instance.myGameTypeDetail);
+		Assert.NotNull(GameObject.Find("HoopsManager/basketball_goal_hoop_PF new(Clone)"));		// SE Asia's
 		Assert.Equal("5", Round.Hud("Anchor_TopLeft/Grid/01_Counter/Label"));
 
 		Round.Shoot(Round.Make);
@@ -73,7 +85,7 @@ public class RoundTests
 		Assert.True(gameOver.gameObject.activeInHierarchy);
 		Assert.Equal("2", gameOver.Find("00_Score/HighScore_Value").GetComponent<UILabel>().text);
 		SaveLoadManager save = SaveLoadManager.instance;
-		Assert.Equal(2, save.GetHighScoreFromTypeAndMode(LoadManager.GAME_MODE.THREE_SHOTS, GameTypeWidget.GAME_TYPE.BALL_5));
+		Assert.Equal(2, save.GetHighScoreFromTypeAndMode(LoadManager.GAME_MODE.ONE_SHOT, GameTypeWidget.GAME_TYPE.BALL_5));
 		Assert.Equal(1, save.gamesPlayed);
 		Assert.Equal(500 + 5 + 50, save.currency);	// the basket's GP and the "First Basket" achievement's
 
@@ -191,8 +203,9 @@ public class RoundTests
 	}
 
 	// Job 17: the camera button cycles the in-game cameras (kept in PlayerPrefs); a made shot shakes the camera and
-	// plays the basket's particles at the hoop; shadows are made for the player and every ball; the clutch shot
-	// darkens the venue (light, lens flare, ambient light) under its spot lights, and a restart brings it back.
+	// plays the basket's particles at the hoop; shadows are made for the player and every ball; the hoop freezes and
+	// thaws; the clutch shot darkens the venue (light, lens flare, ambient light) under its spot lights, and a restart
+	// brings it back with the glow off.
 	[Fact]
 	public void EffectsAndCamerasRunThroughARoundAndItsClutchShot()
 	{
@@ -200,15 +213,17 @@ public class RoundTests
 		Camera camera = CameraMain.instance.GetCamera();
 		Assert.Equal(45f, camera.fieldOfView);		// the first landscape camera (the screen is 1024 x 768)
 		HUD3D.instance.OnPress_CameraBtn();
+		HUD3D.instance.OnRelease_HUDBtn();
 		Assert.Equal(40f, camera.fieldOfView);
 		Assert.Equal(1, PlayerPrefs.GetInt("GameCameraIndex"));
 		HUD3D.instance.OnPress_CameraBtn();
+		HUD3D.instance.OnRelease_HUDBtn();
 		Assert.Equal(45f, camera.fieldOfView);
 		Assert.Equal(1 + 8 + 1, GameObject.Find("ShadowContainer").transform.childCount);	// the player, 8 balls, the clutch ball
 
 		Transform view = GameAssets.instance.playerControl.transform.Find("CameraPosition");
 		Round.Shoot(Round.Make, 0f);
-		while (Round.Score == 0)
+		for (int i = 0; i < 90 && Round.Score == 0; i++)
 		{
 			Engine.Frame();
 		}
@@ -217,6 +232,11 @@ public class RoundTests
 		Engine.RunSeconds(1f);
 		Assert.Equal(view.position, camera.transform.position);
 
+		// a freeze-time basket ices the hoop (its trigger sends the effect up to the hoop), which thaws after its hold
+		HoopsManager.instance.GetHoopTransform(0).GetComponentInChildren<HoopTrigger>().SendMessageUpwards("ActivateHoopEffect",
+			new HoopEffectVO(HoopEffect.EFFECT_TYPE.FREEZE, 0.25f, 1f, 1f), SendMessageOptions.DontRequireReceiver);
+		Engine.RunSeconds(2.5f);
+
 		for (int i = 0; i < 7; i++)
 		{
 			Round.Shoot(Round.Make);
@@ -224,7 +244,7 @@ public class RoundTests
 		Light sun = GameObject.Find("Environment/Light").GetComponent<Light>();
 		LensFlare flare = GameObject.Find("Environment/Sun").GetComponent<LensFlare>();
 		Assert.Equal(new Color(0.4f, 0.4f, 0.4f, 1f), RenderSettings.ambientLight);
-		Engine.RunSeconds(10f);
+		Engine.RunSeconds(10.5f);
 		Assert.Equal(GameStateManager.GAME_STATE.CLUTCH, Round.State);
 		Assert.Equal(0f, sun.intensity);
 		Assert.Equal(0f, flare.brightness);
@@ -240,5 +260,45 @@ public class RoundTests
 		Assert.Equal(new Color(0.4f, 0.4f, 0.4f, 1f), RenderSettings.ambientLight);
 		Assert.False(CameraMain.instance.GetComponent<GlowCamera>().enabled);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	// Job 18: dropped into a round, DetectLeaks lists the live objects by type on screen (OnGUI) and DebugPrint shows
+	// the lines added to it this frame.
+	[Fact]
+	public void DebugOverlaysShowObjectCountsAndDebugText()
+	{
+		Round.Start(LoadManager.GAME_MODE.THREE_SHOTS, GameTypeWidget.GAME_TYPE.BALL_5);
+		new GameObject("Leaks", typeof(DetectLeaks));
+		UILabel overlay = new GameObject("DebugText", typeof(DebugPrint)).GetComponent<UILabel>();
+
+		DebugPrint.AddText("balls left 5");
+		DebugPrint.AddText("shots 0", true);
+		Engine.Frame();
+		Assert.Contains("Basketball: 9", Engine.GuiLabels);		// 8 balls and the clutch ball
+		Assert.Equal("balls left 5\nshots 0", overlay.text);
+		Engine.Frame();
+		Assert.Equal("", overlay.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// InputController's debug shot keys (GameTuningCommon.shootDebug) work off the phone only: there it reads touches.
+	[Theory]
+	[InlineData(RuntimePlatform.Android, 0)]
+	[InlineData(RuntimePlatform.WindowsEditor, 2)]	// Alpha1: the short shot, a basket from the free-throw line
+	public void DebugShotKeysShootOnlyOffThePhone(RuntimePlatform platform, int score)
+	{
+		Round.Start(LoadManager.GAME_MODE.THREE_SHOTS, GameTypeWidget.GAME_TYPE.BALL_5);
+		Application.platform = platform;
+		try
+		{
+			Input.PressKey(KeyCode.Alpha1);
+			Engine.RunSeconds(2.5f);
+			Assert.Equal(score, Round.Score);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.Android;
+		}
 	}
 }

@@ -1,6 +1,5 @@
 // Job 6: the tutorial. The first run's prompt (UIFE), the front end's guided steps (TutorialFE), the guided game
 // (HUD3D's hints, UIPowerup's multi-ball step, the clutch) and its completion, after which missions and achievements count again.
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -9,24 +8,6 @@ public class TutorialTests
 	static bool Active(Transform root, string path) { return root.Find(path).gameObject.activeInHierarchy; }
 	static bool Fe(string path) { return Active(UIFE.instance.transform, "2D Foreground/Anchor/" + path); }
 	static bool Hint(string path) { return Active(HUD3D.instance.transform, "Panel/" + path); }
-
-	// A swipe up the screen, as the host's swipe: the touches the phone reports and the press on NGUI's fall-through object.
-	static void Shoot()
-	{
-		Vector3 from = new Vector3(512f, 100f, 0f), to = new Vector3(512f, 600f, 0f);
-		for (int i = 0; i <= 5; i++)
-		{
-			Vector3 at = Vector3.Lerp(from, to, Math.Min(i, 4) / 4f);
-			Input.SetTouches(new Touch { fingerId = 0, position = at, phase = i == 0 ? TouchPhase.Began : i == 5 ? TouchPhase.Ended : TouchPhase.Moved });
-			Input.SetMouse(at, i < 5);
-			if (i == 0 || i == 5)
-			{
-				UICamera.Notify(UICamera.fallThrough, "OnPress", i == 0);
-			}
-			Engine.Frame();
-		}
-		Engine.RunSeconds(3f);
-	}
 
 	// What a round reports to missions and achievements: a basket, points, a game played, a swish.
 	static void RaiseRoundEvents(LoadManager.GAME_MODE mode)
@@ -37,15 +18,6 @@ public class TutorialTests
 		events.OnIncrementPoints(null, 20);
 		events.OnGamePlayed(null, 1);
 		events.OnShotTypeMade(null, Basketball.SHOT_TYPE.SWISH);
-	}
-
-	static void StartTutorialToGameMode()
-	{
-		Play.Start();
-		UIFE.instance.OnClick_ConfirmPrivacyPolicyAgree();
-		UIFE.instance.OnClick_ConfirmTutorialStart();
-		TutorialFE.instance.OnClick_Tutorial00_Play();
-		Engine.RunSeconds(1f);
 	}
 
 	[Fact]
@@ -84,13 +56,13 @@ public class TutorialTests
 		{
 			if (UIPowerup.instance.IsBlockingShotInput())
 			{
-				Assert.Equal(7, shots);	// the multi-ball step, after the swipe, zone meter and counter hints
+				Assert.Equal(7, shots);	// the multi-ball step, after the swipe and zone meter hints
 				UIPowerup.instance.OnClick_Tutorial_InGame();
 				Assert.Equal(Basketball.BALL_TYPE.MULTI_BALL, UIPowerup.instance.powerUpBall);
 				Engine.RunSeconds(1.5f);
 			}
 			clutchHint |= GameStateManager.instance.gameState == GameStateManager.GAME_STATE.CLUTCH && Hint("Anchor_TopLeft/Tutorial07_ClutchCounter");
-			Shoot();
+			Round.Shoot(Round.Miss, 3f);	// a missed shot uses up its ball
 			shots++;
 		}
 		Assert.True(clutchHint);
@@ -112,7 +84,11 @@ public class TutorialTests
 	[Fact]
 	public void TheTutorialEquipsOnlyTheFreeMultiBall()
 	{
-		StartTutorialToGameMode();
+		Play.Start();
+		UIFE.instance.OnClick_ConfirmPrivacyPolicyAgree();
+		UIFE.instance.OnClick_ConfirmTutorialStart();
+		TutorialFE.instance.OnClick_Tutorial00_Play();
+		Engine.RunSeconds(1f);
 		UIPowerup ui = UIPowerup.instance;
 		ui.OnClick_PlasmaB();
 		ui.OnClick_HoopSize();

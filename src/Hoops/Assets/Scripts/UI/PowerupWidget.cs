@@ -39,7 +39,7 @@ public class PowerupWidget : MonoBehaviour
 		_lockIcon = t.Find("Lock").gameObject;
 		_infiniteIcon = t.Find("Infinite").gameObject;
 
-		_priceLabel.text = string.Format("{0:N0}", Price);
+		_priceLabel.text = Price < 0 ? string.Empty : string.Format("{0:N0}", Price);	// no GP price: infinite power-ups only
 		ReEnableQuantity();
 		UpdateQuantity();
 		UpdateLockIcon();
