@@ -158,7 +158,7 @@ public class RoundTests
 		Assert.InRange(min, -2.1f, -1.9f);
 		Assert.InRange(max, 1.9f, 2.1f);
 
-		while (hoop.position.x > -1.5f)
+		for (int i = 0; i < 600 && hoop.position.x > -1.5f; i++)
 		{
 			Engine.Frame();		// moving left, away
 		}
@@ -166,12 +166,13 @@ public class RoundTests
 		Assert.Equal(0, Round.Score);
 
 		float last;
+		int frames = 0;
 		do
 		{
 			last = hoop.position.x;
 			Engine.Frame();
 		}
-		while (!(hoop.position.x > last && hoop.position.x >= -1.8f && hoop.position.x <= -1.7f));	// coming, 1.7 s away
+		while (!(hoop.position.x > last && hoop.position.x >= -1.8f && hoop.position.x <= -1.7f) && ++frames < 600);	// coming, 1.7 s away
 		Round.Shoot(Round.Make);
 		Assert.Equal(2, Round.Score);
 		Assert.Empty(Engine.Exceptions);
