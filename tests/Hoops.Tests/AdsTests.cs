@@ -21,21 +21,6 @@ public class AdsTests
 		return UIFE.instance.transform.Find("2D Foreground/Anchor/" + path).gameObject;
 	}
 
-	static string Log(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
-	}
 
 	// the program started on a save of gamesPlayed games, with these PlayerPrefs set as the online settings set them
 	static void StartWith(int gamesPlayed, params (string key, object value)[] prefs)
@@ -59,19 +44,19 @@ public class AdsTests
 	public void TheBannerLinksOutAndNoVideoIsAvailable()
 	{
 		Play.Start();
-		string log = Log(() => Press("OnClick_Shop"));
+		string log = Play.Log(() => Press("OnClick_Shop"));
 		Assert.Contains("Admob.HideAds(False): no ad", log);					// the shop turns the banners on
 		Transform banner = UIAdBanner.instance.transform.Find("Root_Banner/Anchor_Banner/Panel_Banner/BannerSprite");
 		Assert.True(banner.GetComponent<UISprite>().enabled);
-		log = Log(() => UIAdBanner.instance.OnAdTouched());
+		log = Play.Log(() => UIAdBanner.instance.OnAdTouched());
 		Assert.Contains("OpenURL: market://details?id=com.CyviZaertainment.BallHop" + Environment.NewLine, log);
 		Engine.RunSeconds(5f);													// the banner turns to the next game
-		log = Log(() => UIAdBanner.instance.OnAdTouched());
+		log = Play.Log(() => UIAdBanner.instance.OnAdTouched());
 		Assert.Contains("OpenURL: market://details?id=com.CyviZaertainment.BallHopAE", log);
 
 		Press("OnClick_GoldPacks");
 		Press("OnClick_FreeGold");
-		log = Log(() => Press("OnClick_GetFreeGold"));
+		log = Play.Log(() => Press("OnClick_GetFreeGold"));
 		Assert.Contains("No Videos Available", log);
 		Assert.Equal(500, SaveLoadManager.instance.currency);
 		Assert.Empty(Engine.Exceptions);
@@ -104,7 +89,7 @@ public class AdsTests
 	[InlineData(2, true)]
 	public void StartUpInterstitialWaitsForGamesPlayed(int gamesPlayed, bool asked)
 	{
-		string log = Log(() => StartWith(gamesPlayed));
+		string log = Play.Log(() => StartWith(gamesPlayed));
 		Assert.Equal(asked, log.Contains("[UIAdInterstitial] no ad network serves StartUp"));
 	}
 

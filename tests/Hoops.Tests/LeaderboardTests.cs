@@ -9,21 +9,6 @@ using Xunit;
 
 public class LeaderboardTests
 {
-	static string Log(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
-	}
 
 	[Fact]
 	public void GameOverReportsTheScoresAndNoServiceIsSignedIn()
@@ -31,11 +16,11 @@ public class LeaderboardTests
 		Play.Start();
 		UIFE.instance.GameStartHelper();
 		LoadManager.instance.LoadGame(LoadManager.GAME_MODE.THREE_SHOTS, GameTypeWidget.GAME_TYPE.TIME_060);
-		string log = Log(() => Engine.RunSeconds(70f));					// the clock runs out, no shot taken
+		string log = Play.Log(() => Engine.RunSeconds(70f));					// the clock runs out, no shot taken
 		Assert.Equal(GameStateManager.GAME_STATE.GAME_OVER, GameStateManager.instance.gameState);
 		Assert.Contains("Facebook.SubmitScore(0): no session", log);		// Facebook's board is Three Shots, 60 s
 		Assert.DoesNotContain("hoops.leaderboard", log);
-		log = Log(() =>
+		log = Play.Log(() =>
 		{
 			NativeHandler.instance.SendMessage("SocialShowLeaderboards");
 			NativeHandler.instance.SendMessage("SocialIssueChallenge");

@@ -73,4 +73,21 @@ public static class Play
 		GameObject.Find(path).SendMessage("OnClick");
 		Engine.RunFrames(2);
 	}
+
+	// what the game logs while the action runs (the stand-ins log each platform call)
+	public static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
 }

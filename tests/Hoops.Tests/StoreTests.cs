@@ -30,22 +30,6 @@ public class StoreTests
 		return UIFE.instance.transform.Find("2D Foreground/Anchor/" + path).GetComponent<UILabel>().text;
 	}
 
-	// what the game logs while the action runs (the stand-ins log each platform call)
-	static string Log(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
-	}
 
 	[Fact]
 	public void GoldIsBilledUnpaidAndGPBuysADestination()
@@ -55,7 +39,7 @@ public class StoreTests
 		Press("OnClick_GoldPacks");
 		Press("OnClick_GoldPack0");
 		Assert.Equal("Rookie Gold Pack", Label("OverlayPanel/ConfirmGoldPack/TitleLabel"));
-		string log = Log(() => UIFE.instance.OnClick_GoldPackConfirm());
+		string log = Play.Log(() => UIFE.instance.OnClick_GoldPackConfirm());
 		Assert.Contains("StoreKit.PurchaseContent(" + Product + "gppack_1, True)", log);
 		Assert.True(UIFE.instance.GoldPack_Loading.gameObject.activeSelf);	// waiting for the store
 		Engine.RunFrames(2);
@@ -75,7 +59,7 @@ public class StoreTests
 		Assert.Equal(500, Save.currency);
 		Assert.False(Save.UnlockedLevel("USA_WESTCOAST"));					// the licence check
 
-		log = Log(() => Press("OnClick_RestorePurchases"));
+		log = Play.Log(() => Press("OnClick_RestorePurchases"));
 		Assert.Contains("NativeUtilities.ShowAlertDialog: Failed: The store is not available.", log);
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -125,7 +109,7 @@ public class StoreTests
 		Press("OnClick_Shop");
 		Press(open);
 		PurchaseLoadingWidget widget = (PurchaseLoadingWidget)typeof(HoopsFE).GetField(loading).GetValue(UIFE.instance);
-		string log = Log(() => UIFE.instance.SendMessage(confirm));
+		string log = Play.Log(() => UIFE.instance.SendMessage(confirm));
 		Assert.Equal(billed != null, widget.gameObject.activeSelf);
 		if (billed != null)
 		{
@@ -155,7 +139,7 @@ public class StoreTests
 		string log;
 		try
 		{
-			log = Log(() => Press("OnClick_VIPExperienceConfirm"));
+			log = Play.Log(() => Press("OnClick_VIPExperienceConfirm"));
 		}
 		finally
 		{
