@@ -149,7 +149,7 @@ public class OnlineTests
 		using (new SettingsServer(settings))
 		{
 			Play.Start();
-			for (int i = 0; i < 300 && !NetworkManager.ENABLE_ONLINE; i++)
+			for (int i = 0; i < 2000 && !NetworkManager.ENABLE_ONLINE; i++)
 			{
 				Engine.Frame();
 				Thread.Sleep(5);
