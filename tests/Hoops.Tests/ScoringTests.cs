@@ -1,3 +1,4 @@
+using System;
 // Job 4: the scoring rules, played by swipes: shot types, points and GP, on fire and burning up, in-the-zone tiers
 // and their bonuses, three-point racks and the money ball, the clutch shot.
 using System.Collections.Generic;
@@ -114,7 +115,15 @@ public class ScoringTests
 		Assert.Equal(new Vector3(0f, 0f, 6.525f), Round.PlayerAt);
 		Assert.Equal("130", Round.Hud("Anchor_TopRight/Grid/Clutch/Label"));
 
-		Round.Shoot(swipe, 6f);
+		Round.Shoot(swipe, 0f);
+		float slowest = 1f;
+		for (int i = 0; i < 180; i++)
+		{
+			Engine.Frame();
+			slowest = Math.Min(slowest, Time.timeScale);	// the clutch shot's flight ramps down to slow motion and back
+		}
+		Assert.Equal(0.25f, slowest, 2);
+		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(GameStateManager.GAME_STATE.GAME_OVER, Round.State);
 		Assert.Equal(clutchPoints, StatsManager.instance.earnedClutchScore);
 		Assert.Equal(score + clutchPoints, SaveLoadManager.instance.GetHighScoreFromTypeAndMode(LoadManager.GAME_MODE.ONE_SHOT, GameTypeWidget.GAME_TYPE.TIME_030));
