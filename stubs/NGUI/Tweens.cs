@@ -93,6 +93,16 @@ public abstract class UITweener : MonoBehaviour
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
+	// A tween of no duration is at its end at once.
+	protected void EndIfInstant()
+	{
+		if (duration <= 0f)
+		{
+			Sample(1f, true);
+			enabled = false;
+		}
+	}
+
 	// The T tweener on go (added if missing), set to run once over duration from the start.
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
@@ -135,11 +145,7 @@ public class TweenAlpha : UITweener
 		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
 		comp.from = comp.value;
 		comp.to = alpha;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 }
@@ -162,11 +168,7 @@ public class TweenWidth : UITweener
 		comp.mWidget = widget;
 		comp.from = widget.width;
 		comp.to = width;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 }

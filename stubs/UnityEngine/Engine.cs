@@ -122,7 +122,8 @@ namespace UnityEngine
 			}
 		}
 
-		// A script that the missing art held from its load on: it has started by the time anyone asks for it.
+		// A component that the missing art held from its load on: a renderer has the art's (blank) materials,
+		// a script has started by the time anyone asks for it.
 		internal static Component StartNow(Component c)
 		{
 			if (c is Renderer r) r.sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null), new Material((Shader)null) };
@@ -484,9 +485,8 @@ namespace UnityEngine
 			{
 				var n = Activator.CreateInstance(t, true);
 				map[v] = n;
-				for (var bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
-					foreach (var f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						f.SetValue(n, CopyValue(f.GetValue(v), f.GetValue(n), map));
+				foreach (var f in Fields(t))
+					f.SetValue(n, CopyValue(f.GetValue(v), f.GetValue(n), map));
 				return n;
 			}
 			return fresh;
@@ -522,10 +522,15 @@ namespace UnityEngine
 			foreach (var p in json.EnumerateObject())
 			{
 				if (p.Name == "tag") { go.tag = p.Value.GetString(); continue; }
-				Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(p.Name)).FirstOrDefault(t => t != null);
+				Type type = TypeNamed(p.Name);
 				if (type == null) BuildPrefab(go.transform.Find(p.Name).gameObject, p.Value);
 				else SetFields(go.GetComponent(type) ?? go.AddComponent(type), p.Value);
 			}
+		}
+
+		static Type TypeNamed(string name)
+		{
+			return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 		}
 
 		static void SetFields(object target, JsonElement json)
@@ -558,7 +563,7 @@ namespace UnityEngine
 					return t == typeof(GameObject) ? c.gameObject : t == typeof(Transform) ? c : (object)c.GetComponent(t);
 				}
 				if (prefabRoot != null && j.GetString().StartsWith("@"))
-					return prefabRoot.GetComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(j.GetString().Substring(1))).First(x => x != null));
+					return prefabRoot.GetComponent(TypeNamed(j.GetString().Substring(1)));
 				var o = Resources.Load(j.GetString());
 				return t.IsInstanceOfType(o) ? o : existing;
 			}
