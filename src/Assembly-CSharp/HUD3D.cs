@@ -1371,7 +1371,7 @@ public class HUD3D : HoopsUI
 		}
 		
 		//after yielding, check to see if animation still exists
-		if(animation != null)
+		if(animation != null && !animation.isPlaying)
 		{
 			//turn off animation object
 			goAnim.SetActive(false);
