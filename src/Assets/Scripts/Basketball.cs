@@ -84,6 +84,7 @@ public class Basketball : MonoBehaviour
 	}
 	
 	bool hasRegisteredShot = false;
+	bool _hasRegisteredFall = false;
 	public bool hasRegisteredShotType = false;
 	
 	bool isActive = false;
@@ -340,6 +341,7 @@ public class Basketball : MonoBehaviour
 		myRigidbody.AddForce(force, ForceMode.Impulse);
 		
 		hasRegisteredShot = false;
+		_hasRegisteredFall = false;
 		hasRegisteredShotType = false;
 		
 		// record the shot start pos for swishes
@@ -642,7 +644,11 @@ public class Basketball : MonoBehaviour
 		{
 			if (myBallType == BALL_TYPE.MULTI_BALL)
 			{
-				Game.instance.RegisterMultiBall(false, groupId);
+				if (!_hasRegisteredFall)
+				{
+					_hasRegisteredFall = true;
+					Game.instance.RegisterMultiBall(false, groupId);
+				}
 				
 				int maxNumFalls = (int)GameTuningCommon.instance.GetPowerupValue(BALL_TYPE.MULTI_BALL) + 1;
 				if (Game.instance.GetNumMultiBallShotMiss(groupId) >= maxNumFalls)
@@ -708,10 +714,10 @@ public class Basketball : MonoBehaviour
 	                    NetworkState lhs = _bufferedStates[i];
 	                    
 	                    // Use the time between the two slots to determine if interpolation is necessary
-	                    double length = lhs.timestamp - rhs.timestamp;
+	                    double length = rhs.timestamp - lhs.timestamp;
 	                    float t = 0.0F;
 	                    if (length > 0.0001f)
-	                    	t = (float)((interpolationTime - rhs.timestamp) / length);
+	                    	t = (float)((rhs.timestamp - interpolationTime) / length);
 	                    
 	                    rigidbody.position = MathS.Vector3Lerp(rhs.position, lhs.position, t);
 	                    rigidbody.rotation = Quaternion.Slerp(rhs.rotation, lhs.rotation, t);
