@@ -229,12 +229,12 @@ public class LeaderboardManager : ScriptableObject
 	// Challenge friends (GAMECENTER ONLY)
 	public static void Challenge(long score, LoadManager.GAME_MODE gameMode, GameTypeWidget.GAME_TYPE detailedGameType)
 	{
-		LeaderboardData data = GetLeaderboardData(gameMode, detailedGameType);
+		LeaderboardData data = GetLeaderboardData(gameMode, gameMode == LoadManager.GAME_MODE.THREE_POINT ? GameTypeWidget.GAME_TYPE.NONE : detailedGameType);
 
 		switch(Application.platform)
 		{
 		case RuntimePlatform.IPhonePlayer:
-			if(Social.localUser.authenticated)
+			if(Social.localUser.authenticated && data != null)
 			{
 				GameCenter.Challenge(data.gameCenterID, score);
 			}
