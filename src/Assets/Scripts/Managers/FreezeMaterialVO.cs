@@ -84,7 +84,7 @@ public class FreezeMaterialVO
     public void SetStartFromCurrent()
     {
         if ((transitionType & TRANSITION_TYPE.SCALE) == TRANSITION_TYPE.SCALE)            
-            _startScale = _scaleTransform.localScale.x;            
+            _startScale = _scaleTransform.localScale.x / _initialScale.x;
 
         if ((transitionType & TRANSITION_TYPE.ALPHA) == TRANSITION_TYPE.ALPHA)
             startAlpha = _freezeMaterial.color.a;
@@ -92,7 +92,7 @@ public class FreezeMaterialVO
     public void SetEndFromInitialValues()
     {
         if ((transitionType & TRANSITION_TYPE.SCALE) == TRANSITION_TYPE.SCALE)
-            _endScale = _initialScale.x;
+            _endScale = 1f;
 
         if ((transitionType & TRANSITION_TYPE.ALPHA) == TRANSITION_TYPE.ALPHA)
             endAlpha = _initialColor.a;            
