@@ -69,9 +69,10 @@ public class StatsManager : MonoBehaviour
         get { return _earnedClutchScore; }
         set 
         { 
+            int increment = value - _earnedClutchScore;
             _earnedClutchScore = value;
             RPCHandler.RPCOthersBuffered(RPCHandler.RemoteCalls.UpdateOpponentsClutchPoints, _earnedClutchScore);
-            MissionEventDispatcher.instance.OnIncrementPoints(this.gameObject, _earnedClutchScore);
+            MissionEventDispatcher.instance.OnIncrementPoints(this.gameObject, increment);
 	    }
     }
     
