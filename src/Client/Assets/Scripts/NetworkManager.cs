@@ -297,7 +297,10 @@ public class NetworkManager : MonoBehaviour {
                 break;
             case MasterServerEvent.HostListReceived:
                 initCode = InitCode.Code_HostListReceived;
-                _hostList.AddRange(MasterServer.PollHostList());
+                if (SERVER_SETTINGS[CURRENT_SERVER_INDEX].serverType != ServerType.Server_PHP) {
+                    _hostList.Clear();
+                    _hostList.AddRange(MasterServer.PollHostList());
+                }
                 StartCoroutine(ValidateHostList());
                 break;
         }
@@ -455,6 +458,7 @@ public class NetworkManager : MonoBehaviour {
             _hostList.Clear();
         }
         else {
+            _hostList.Clear();
             string[] hostStrings = www.text.Split(';');
 
             // no host number 0, ends in ";" char
