@@ -733,6 +733,7 @@ public class AccessoryCustomizer : MonoBehaviour
 		
 		if(index >= 0 && index < _customizationAreas.Count) {
 			if(index != _currentGroupIndex) {
+				_currentGroupIndex = index;
 				groupName = _customizationAreas[_currentGroupIndex];
 			}
 		} else {
