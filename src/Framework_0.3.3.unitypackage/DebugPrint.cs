@@ -48,6 +48,11 @@ public class DebugPrint : MonoBehaviour
 
 	public void LateUpdate()
 	{
+		if (_label != null)
+		{
+			_label.text = _text;
+		}
+
 		_text = string.Empty;
 	}
 
