@@ -92,7 +92,8 @@ public class GraphicsSettings : ScriptableObject
     public static void SetResolution(int processorCount)
     {
         Resolution newResolution = Screen.currentResolution;
-        GetAndroidResolution(out newResolution);
+        if (Application.platform == RuntimePlatform.Android)
+            GetAndroidResolution(out newResolution);
 
         Screen.SetResolution(newResolution.width, newResolution.height, true, newResolution.refreshRate);
     }
