@@ -168,6 +168,7 @@ public class Hoop : MonoBehaviour
     public void                         SetHoopIndex(int index)
     {
         hoopIndex                           = index;
+        moveSpeed                           = GameTuning.instance.hoops[hoopIndex].moveSpeed;
     }
 
     public int                          GetPointValue()
