@@ -105,6 +105,18 @@ public class MissionTests
 		Assert.Equal(0f, mission.primaryCurrentNum);
 	}
 
+	// Two targets that listen to one event (two shot types) count each shot once.
+	[Fact]
+	public void TargetsSharingOneEventCountEachShotOnce()
+	{
+		Play.Start();
+		Saves.InRound();
+		MissionData mission = new MissionData { primaryRequirement = TaskData.TASK_REQUIREMENT.SHOT_SWISH, primaryTarget = "3", secondaryRequirement = TaskData.TASK_REQUIREMENT.SHOT_BANK, secondaryTarget = "1" };
+		mission.InitEventListeners();
+		Events.OnShotTypeMade(null, Basketball.SHOT_TYPE.SWISH);
+		Assert.Equal(1f, mission.primaryCurrentNum);
+	}
+
 	// The primary reward is paid once (kept in the save); a mission done again pays the secondary one. The 2x and
 	// 4x options multiply currency rewards.
 	[Theory]

@@ -341,6 +341,7 @@ public class TaskData
 	{
 		_eventDispatcher = MissionEventDispatcher.instance;
 		InitEventListenersHelper (_primaryRequirement);
+		RemoveEventListenersHelper (_secondaryRequirement);
 		InitEventListenersHelper (_secondaryRequirement);		
 	}
 
