@@ -89,5 +89,10 @@ public class AchievementTests
 			Assert.True(Enum.IsDefined(typeof(TaskData.TASK_TRACK_TYPE), v[7]), v[0]);
 			Assert.True(Enum.IsDefined(typeof(TaskData.REWARD_TYPE), v[13]), v[0]);
 		}
+
+		// a row with a blank column (no Amazon ID) is read whole, not dropped
+		AchievementData blank = new AchievementData("13\tNet Gain\tMake a basket.\tBASKETS\t1\tNONE\t0\tSINGLE_GAME\t10\tgc.13\tgp.13\t\tFalse\tCURRENCY\t50\tfb.13");
+		Assert.Equal(13, blank.id);
+		Assert.Equal("fb.13", blank.facebookID);
 	}
 }

@@ -103,7 +103,7 @@ public class AchievementData : TaskData
 
     public AchievementData ParseData(string data)
     {
-        string[] splitData = data.Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] splitData = data.Split(new char[] { '\t' }, StringSplitOptions.None);
 
         if (splitData.Length == 16)
         {
