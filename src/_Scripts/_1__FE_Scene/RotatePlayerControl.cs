@@ -81,7 +81,7 @@ public class RotatePlayerControl : MonoBehaviour
             Vector3 inputDownWorld = _feCamera.ScreenToWorldPoint(new Vector3(_inputDown.x, _inputDown.y, _feCamera.nearClipPlane));
             Vector3 inputMoveWorld = _feCamera.ScreenToWorldPoint(new Vector3(inputPos.x, inputPos.y, _feCamera.nearClipPlane));
 
-            float inputYRotation = _inputDownRotation.eulerAngles.y + _originalRotation.eulerAngles.y;
+            float inputYRotation = Mathf.DeltaAngle(_originalRotation.eulerAngles.y, _inputDownRotation.eulerAngles.y);
 
             if (inputYRotation > 180)
                 inputYRotation -= 360;
