@@ -176,7 +176,7 @@ public class LeaderboardManager : ScriptableObject
 		{
 			LeaderboardData dataRetVal = new LeaderboardData();
 
-			string[] columnData = lineList[iii].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
+			string[] columnData = lineList[iii].Split(new char[]{'\t'}, StringSplitOptions.None);
 			if (columnData.Length == 6)
 			{
 				dataRetVal.gameMode = Utilities.ParseEnum<LoadManager.GAME_MODE>(columnData[0]);
