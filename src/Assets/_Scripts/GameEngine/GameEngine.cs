@@ -177,13 +177,13 @@ public class GameEngine : MonoBehaviour
 	}
 
 	#region Options
-	public void ResetResolution(bool b)
+	public void ResetResolution(bool setResolution)
 	{
 		bool landscape = PlayerPrefs.GetInt(OptionsLandscapeModeKey) == 1;
 		Screen.orientation = landscape ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait;
 
 		// GraphicsSettings reads the device's pixel size on Android only
-		if (b && Application.platform == RuntimePlatform.Android)
+		if (setResolution && Application.platform == RuntimePlatform.Android)
 		{
 			GraphicsSettings.SetResolution(SystemInfo.processorCount);
 		}
