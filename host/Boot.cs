@@ -54,15 +54,14 @@ public static class Boot
 			}
 			foreach (string slider in new[] { "00_Music OnChange_MusicVolume", "01_SoundFX OnChange_SfxVolume", "02_ShotSensitivity OnChange_ShotSensitivity", "03_TurnSpeed OnChange_TurnSpeed" })
 			{
-				string[] s = slider.Split(' ');
-				grid.Find(s[0] + "/Slider").gameObject.AddComponent<UISlider>().onChange.Add(new EventDelegate(ui.GetComponent<UIFE>(), s[1]));
+				string[] parts = slider.Split(' ');
+				grid.Find(parts[0] + "/Slider").gameObject.AddComponent<UISlider>().onChange.Add(new EventDelegate(ui.GetComponent<UIFE>(), parts[1]));
 			}
 		});
 		Engine.RegisterScene("TutorialAssets", () => Spawn("TutorialAssets", typeof(TutorialAssets)));
 		foreach (string scene in new[] { "GameTuningOneShot", "GameTuning3Baskets", "GameTuningMovingBaskets", "GameTuning3Point" })
 		{
-			string name = scene;
-			Engine.RegisterScene(name, () => Engine.ApplySettings(Spawn("GameTuning", typeof(GameTuning)).GetComponent<GameTuning>(), "GameTuning/" + name));
+			Engine.RegisterScene(scene, () => Engine.ApplySettings(Spawn("GameTuning", typeof(GameTuning)).GetComponent<GameTuning>(), "GameTuning/" + scene));
 		}
 		Engine.RegisterScene("GameAssetsOneShot", () => Spawn("GameAssets", typeof(GameAssetsOneShot)));
 		Engine.RegisterScene("GameAssets3Baskets", () => Spawn("GameAssets", typeof(GameAssets3Baskets)));

@@ -27,14 +27,14 @@ public static class Program
 		string line;
 		while (!Application.quitRequested && (line = Console.ReadLine()) != null)
 		{
-			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0].StartsWith("#"))
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
 			{
 				continue;
 			}
 			try
 			{
-				if (!Run(w))
+				if (!Run(words))
 				{
 					break;
 				}
@@ -50,20 +50,20 @@ public static class Program
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	static bool Run(string[] w)
+	static bool Run(string[] words)
 	{
-		switch (w[0])
+		switch (words[0])
 		{
-			case "frames": Engine.RunFrames(int.Parse(w[1])); break;
-			case "seconds": Engine.RunSeconds(F(w[1])); break;
-			case "click": Find(string.Join(" ", w.Skip(1))).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); Engine.RunFrames(2); break;
+			case "frames": Engine.RunFrames(int.Parse(words[1])); break;
+			case "seconds": Engine.RunSeconds(F(words[1])); break;
+			case "click": Find(string.Join(" ", words.Skip(1))).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); Engine.RunFrames(2); break;
 			case "send":
-				Find(w[1]).SendMessage(w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null, SendMessageOptions.DontRequireReceiver);
+				Find(words[1]).SendMessage(words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null, SendMessageOptions.DontRequireReceiver);
 				Engine.RunFrames(2);
 				break;
-			case "slide": Find(w[1]).GetComponent<UISlider>().value = F(w[2]); Engine.RunFrames(2); break;
+			case "slide": Find(words[1]).GetComponent<UISlider>().value = F(words[2]); Engine.RunFrames(2); break;
 			case "swipe":
-				Vector3 from = new Vector3(F(w[1]), F(w[2]), 0f), to = new Vector3(F(w[3]), F(w[4]), 0f);
+				Vector3 from = new Vector3(F(words[1]), F(words[2]), 0f), to = new Vector3(F(words[3]), F(words[4]), 0f);
 				// a finger on the screen (the touches that the game reads on the phone) and the mouse that Unity makes of it
 				for (int i = 0; i <= 5; i++)
 				{
@@ -78,15 +78,15 @@ public static class Program
 				}
 				Engine.RunFrames(2);
 				break;
-			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Engine.RunFrames(2); break;
+			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); Engine.RunFrames(2); break;
 			case "type":	// the open on-screen keyboard: the text typed, then Done
-				TouchScreenKeyboard.current.text = string.Join(" ", w.Skip(1));
+				TouchScreenKeyboard.current.text = string.Join(" ", words.Skip(1));
 				Engine.Frame();
 				TouchScreenKeyboard.current.done = true;
 				Engine.RunFrames(2);
 				break;
 			case "screen": Screen(); break;
-			case "objects": Objects(w.Length > 1 ? Find(string.Join(" ", w.Skip(1))).transform : null); break;
+			case "objects": Objects(words.Length > 1 ? Find(string.Join(" ", words.Skip(1))).transform : null); break;
 			case "quit": return false;
 			default: Console.WriteLine(Help); break;
 		}
