@@ -39,7 +39,7 @@ namespace UnityEngine
 		{
 			EndFrame();
 			mouseHeld = false;
-			mousePosition = new Vector3(0f, 0f, 0f);
+			mousePosition = Vector3.zero;
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace UnityEngine
 		}
 
 		// Half size in local units, around the local center.
-		internal virtual Vector3 localCenter { get { return new Vector3(0f, 0f, 0f); } }
+		internal virtual Vector3 localCenter { get { return Vector3.zero; } }
 		internal virtual Vector3 localExtents { get { return new Vector3(0.5f, 0.5f, 0.5f); } }
 
 		internal void WorldBounds(out Vector3 min, out Vector3 max)
@@ -63,7 +63,7 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = new Vector3(1f, 1f, 1f);
+		public Vector3 size { get; set; } = Vector3.one;
 		internal override Vector3 localCenter { get { return center; } }
 		internal override Vector3 localExtents { get { return size * 0.5f; } }
 	}
@@ -150,8 +150,7 @@ namespace UnityEngine
 
 		static Collision MakeCollision(Collider self, Collider other)
 		{
-			var point = other.transform.position;
-			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point, thisCollider = self, otherCollider = other } } };
+			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = other.transform.position, thisCollider = self, otherCollider = other } } };
 		}
 	}
 }

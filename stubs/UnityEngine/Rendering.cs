@@ -135,7 +135,7 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
+		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.clear; }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
 		public Texture GetTexture(string propertyName) { return textures.TryGetValue(propertyName, out Texture t) ? t : null; }
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
@@ -194,7 +194,7 @@ namespace UnityEngine
 		{
 			for (int y = 0; y < (int)source.height; y++)
 				for (int x = 0; x < (int)source.width; x++)
-					if (destX + x < width && destY + y < height) pixels[(destY + y) * width + destX + x] = new Color(0f, 0f, 0f, 0f);
+					if (destX + x < width && destY + y < height) pixels[(destY + y) * width + destX + x] = Color.clear;
 			loaded = null;
 		}
 
@@ -246,19 +246,19 @@ namespace UnityEngine
 			idat.Position = 0;
 			var raw = new MemoryStream();
 			using (var zs = new ZLibStream(idat, CompressionMode.Decompress)) zs.CopyTo(raw);
-			byte[] b = raw.GetBuffer();
+			byte[] scanlines = raw.GetBuffer();
 			int stride = w * bpp;
 			var prev = new byte[stride];
 			var cur = new byte[stride];
 			for (int row = 0; row < h; row++)
 			{
 				int off = row * (stride + 1);
-				int filter = b[off];
+				int filter = scanlines[off];
 				for (int i = 0; i < stride; i++)
 				{
 					int a = i >= bpp ? cur[i - bpp] : 0, up = prev[i], c = i >= bpp ? prev[i - bpp] : 0;
 					int pred = filter == 1 ? a : filter == 2 ? up : filter == 3 ? (a + up) / 2 : filter == 4 ? Paeth(a, up, c) : 0;
-					cur[i] = (byte)(b[off + 1 + i] + pred);
+					cur[i] = (byte)(scanlines[off + 1 + i] + pred);
 				}
 				for (int x = 0; x < w; x++)
 				{

@@ -49,8 +49,7 @@ namespace UnityEngine
 		static Object LoadFile(string file)
 		{
 			if (file == null || !textExtensions.Contains(Path.GetExtension(file).ToLowerInvariant())) return null;
-			var bytes = File.ReadAllBytes(file);
-			return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file), bytes = bytes };
+			return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file), bytes = File.ReadAllBytes(file) };
 		}
 
 		// What the callers expect at a path whose file is missing.

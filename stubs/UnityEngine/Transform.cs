@@ -10,9 +10,9 @@ namespace UnityEngine
 	{
 		internal Transform parentT;
 		internal readonly List<Transform> children = new List<Transform>();
-		Vector3 _localPosition = new Vector3(0f, 0f, 0f);
-		Quaternion _localRotation = new Quaternion(0f, 0f, 0f, 1f);
-		Vector3 _localScale = new Vector3(1f, 1f, 1f);
+		Vector3 _localPosition = Vector3.zero;
+		Quaternion _localRotation = Quaternion.identity;
+		Vector3 _localScale = Vector3.one;
 
 		// hierarchy
 		public Transform parent
@@ -34,7 +34,7 @@ namespace UnityEngine
 			{
 				position = pos;
 				rotation = rot;
-				Vector3 ps = p == null ? new Vector3(1f, 1f, 1f) : p.lossyScale;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
 				_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
 			Engine.ActiveChanged(before);
@@ -92,9 +92,9 @@ namespace UnityEngine
 				return new Vector3(p.x * _localScale.x, p.y * _localScale.y, p.z * _localScale.z);
 			}
 		}
-		public Vector3 forward { get { return Rotate(rotation, new Vector3(0f, 0f, 1f)); } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return Rotate(rotation, new Vector3(1f, 0f, 0f)); } }
-		public Vector3 up { get { return Rotate(rotation, new Vector3(0f, 1f, 0f)); } }
+		public Vector3 forward { get { return Rotate(rotation, Vector3.forward); } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 right { get { return Rotate(rotation, Vector3.right); } }
+		public Vector3 up { get { return Rotate(rotation, Vector3.up); } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

@@ -38,9 +38,9 @@ namespace UnityEngine
 
 		internal static Uri Local(string url)
 		{
-			var b = new UriBuilder(url) { Host = localHost };
-			if (localPort != 0) b.Port = localPort;
-			return b.Uri;
+			var builder = new UriBuilder(url) { Host = localHost };
+			if (localPort != 0) builder.Port = localPort;
+			return builder.Uri;
 		}
 
 		public string url { get; private set; }
